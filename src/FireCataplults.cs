@@ -14,6 +14,7 @@ public class FireCataplults : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        catapult = false;
         foreach (GameObject g in GetMousePos.MousePos.Units)
         {
             if (g.GetComponent<CatapultScript>() != null)

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CatapultControls : MonoBehaviour
+{
+    public CatapultScript myPult;
+}
