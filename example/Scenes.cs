@@ -85,16 +85,16 @@ public static class Scenes
         wallArcher.parent = wall.transform;
         wallArcher.position = new Vector3(-12, 3, 0);
 
-        Gather("Mine", 20, 10, GatherBuilding.ResourceType.Stone, BuildingType.Mine);
+        Gather("Stone Mine", 20, 10, GatherBuilding.ResourceType.Stone, BuildingType.Mine);
         Gather("Lumber Camp", 20, -10, GatherBuilding.ResourceType.Wood, BuildingType.Lumbercamp);
-        Gather("Mill", -20, -10, GatherBuilding.ResourceType.Food, BuildingType.Mill);
+        Gather("Grain Mill", -20, -10, GatherBuilding.ResourceType.Food, BuildingType.Mill);
 
         GameObject trap = Make("Trap", 15, 0, -5, "Trap");
         Box(trap, 2, 0.2f, 2, true);
         TrapScript trapScript = trap.AddComponent<TrapScript>();
         trapScript.state = 100;
         trapScript.anim = trap.AddComponent<Animator>();
-        CubeRotation cube = Make("Cube", 0, 2, 10).AddComponent<CubeRotation>();
+        CubeRotation cube = Make("Cube", 5, 2, 10).AddComponent<CubeRotation>();
         cube.target = GameObject.Find("Catapult").transform;
         cube.speed = 1;
         Make("Selection Box", 0, 0, 0).AddComponent<SelectionBox>();

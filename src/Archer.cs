@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI.Extensions;
 
 public class Archer : Unit
 {
@@ -43,6 +44,7 @@ public class Archer : Unit
         if (Selected && wall != null && !wall.archerIsInside)
         {
             Selected = false;
+            GetComponent<IBoxSelectable>().selected = false;
             canAttack = false;
             ToggleRender(false);
             GetComponent<Collider>().enabled = false;
