@@ -17,6 +17,7 @@ public class CinematicControl : MonoBehaviour
         {
             Cams[i].active = false;
         }
+        followCam.SetActive(false);
     }
 
     // Update is called once per frame

@@ -125,6 +125,10 @@ public class EnemyScript : MonoBehaviour
     {
         UnitsInScene = GetMousePos.MousePos.CountAllUnits();
 
+        if (death)
+        {
+            return;
+        }
 
         switch (state)
         {
@@ -137,7 +141,7 @@ public class EnemyScript : MonoBehaviour
                 {
                     Debug.Log("You Lost");
                 }
-                float dist = Vector3.Distance(transform.position, NearestTownCenter().transform.position);
+                float dist = NearestTownCenter() != null ? Vector3.Distance(transform.position, NearestTownCenter().transform.position) : Mathf.Infinity;
                 if (dist < 5f)
                 {
                     state = EnemyState.AttackingBuilding;
@@ -176,13 +180,13 @@ public class EnemyScript : MonoBehaviour
                     if (NearstKillableUnit() != null)
                     {
                         agent.SetDestination(NearstKillableUnit().transform.position);
-                    }
-                    float distance = Vector3.Distance(transform.position, NearstKillableUnit().transform.position);
+                        float distance = Vector3.Distance(transform.position, NearstKillableUnit().transform.position);
 
-                    if (distance < 1.5f)
-                    {
-                        UnitToShrek = NearstKillableUnit();
-                        state = EnemyState.AttackingUnit;
+                        if (distance < 1.5f)
+                        {
+                            UnitToShrek = NearstKillableUnit();
+                            state = EnemyState.AttackingUnit;
+                        }
                     }
                 }
                 else
@@ -200,7 +204,7 @@ public class EnemyScript : MonoBehaviour
                 break;
             case EnemyState.AttackingBuilding:
                 agent.SetDestination(transform.position);
-                float distance2 = Vector3.Distance(transform.position, NearstTag("Building").transform.position);
+                float distance2 = NearstTag("Building") != null ? Vector3.Distance(transform.position, NearstTag("Building").transform.position) : Mathf.Infinity;
                 attack = true;
                 if (buildingToDestroy != null && distance2 < 5)
                 {
@@ -347,7 +351,7 @@ public class EnemyScript : MonoBehaviour
     {
         if (UnitToShrek != null && UnitToShrek.GetComponent<Unit>().health > 0)
         {
-            float distance = Vector3.Distance(transform.position, NearstKillableUnit().transform.position);
+            float distance = Vector3.Distance(transform.position, UnitToShrek.transform.position);
 
             if (distance < 1.5f)
             {
@@ -381,7 +385,7 @@ public class EnemyScript : MonoBehaviour
             }
             else
             {
-                agent.SetDestination(NearstKillableUnit().transform.position);
+                agent.SetDestination(UnitToShrek.transform.position);
                 attack = false;
             }
         }

@@ -69,11 +69,15 @@ public class GatherBuilding : MonoBehaviour
     public void Test()
     {
         Debug.Log("Test");
+        if (FindClosestWorking() == null)
+        {
+            return;
+        }
         villagers -= 1;
 
-        FindClosest().GetComponent<Renderer>().enabled = true;
-        FindClosest().GetComponent<Collider>().enabled = true;
-        FindClosest().GetComponent<Villager>().gathering = false;
+        FindClosestWorking().GetComponent<Renderer>().enabled = true;
+        FindClosestWorking().GetComponent<Collider>().enabled = true;
+        FindClosestWorking().GetComponent<Villager>().gathering = false;
     }
 
     void AddResource(float f)
@@ -145,7 +149,7 @@ public class GatherBuilding : MonoBehaviour
         {
             if(go.GetComponent<Villager>() != null)
             {
-                if (go.GetComponent<Villager>().isInGatherBuilding)
+                if (go.GetComponent<Villager>().isInGatherBuilding && go.GetComponent<Villager>().building == gameObject)
                 {
                     Vector3 diff = go.transform.position - position;
                     float curDistance = diff.sqrMagnitude;

@@ -45,7 +45,7 @@ public class GetMousePos : MonoBehaviour
         int count = 0;
         foreach (GameObject g in Units)
         {
-            if (g != null && g.GetComponent<Unit>().health > 0)
+            if (g != null && g.activeInHierarchy && g.GetComponent<Unit>().health > 0)
             {
                 count++;
             }

@@ -30,6 +30,7 @@ public class SpawnVillager : MonoBehaviour
         {
             Villager villager = closest.GetComponent<Villager>();
             villager.isInGatherBuilding = true;
+            villager.building = building;
             villager.ToggleRender(false);
             closest.GetComponent<Collider>().enabled = false;
             closest.transform.position = building.transform.position;

@@ -6,6 +6,7 @@ public class Villager : Unit
     public GameObject target;
     public bool goingToAttack;
     public bool isInGatherBuilding;
+    public GameObject building;
 
     // The older name of isInGatherBuilding.
     public bool gathering

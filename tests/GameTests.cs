@@ -32,6 +32,24 @@ public class GameTests
         return UnityEngine.Object.Instantiate(prefab, new Vector3(x, 0, z), Quaternion.identity).GetComponent<EnemyScript>();
     }
 
+    static string Printed(string commands)
+    {
+        System.IO.TextWriter console = Console.Out;
+        System.IO.StringWriter printed = new System.IO.StringWriter();
+        Console.SetOut(printed);
+        Play(commands);
+        Console.SetOut(console);
+        return printed.ToString();
+    }
+
+    static void KillAllUnits()
+    {
+        foreach (GameObject unit in GameObject.FindGameObjectsWithTag("Unit"))
+        {
+            unit.GetComponent<Unit>().health = 0;
+        }
+    }
+
     static int Rocks() => GameObject.FindGameObjectsWithTag("Ball").Length;
 
     static void Until(Func<bool> done)
@@ -122,6 +140,23 @@ public class GameTests
         Play("step 2");
         Assert.Null(GameObject.Find("Knight 1"));
         Assert.DoesNotContain(GetMousePos.MousePos.Units, g => g.name == "Knight 1");
+
+        // The enemy fights its own target, not whichever unit is nearest; a dead one strikes no more.
+        Load("battle");
+        EnemyScript fighter = Spawn(3, 1.2f);
+        Knight knight = Get<Knight>("Knight 1");
+        Play("wait 1");
+        knight.transform.position = new Vector3(3, 0, -10);
+        GameObject.Find("Knight 2").transform.position = new Vector3(4, 0, 1.2f);
+        Play("step 1");
+        Assert.False(fighter.attack);
+        knight.transform.position = new Vector3(3, 0, 0);
+        Play("wait 1");
+        fighter.health = 0;
+        Play("wait 1.1");
+        float health = knight.health;
+        Play("wait 2");
+        Assert.Equal(health, knight.health);
     }
 
     [Fact]
@@ -149,6 +184,8 @@ public class GameTests
         Play("key Alpha6");
         Assert.True(cinematic.followCam.active);
         Assert.DoesNotContain(cinematic.Cams, c => c.active);
+        Play("key Alpha1");
+        Assert.False(cinematic.followCam.active);
     }
 
     [Fact]
@@ -188,18 +225,32 @@ public class GameTests
         Play("wait 0.5");
         Assert.Same(point, enemy.pointToCap);
         Assert.Equal(point.transform.position, enemy.agent.destination);
+
+        // When every unit falls, the wall's idle archer does not count, and enemies head for the town center.
+        Load("battle");
+        enemy = Spawn(30, 30);
+        Play("step 1");
+        KillAllUnits();
+        Assert.DoesNotContain("Exception", Printed("step 3"));
+        Assert.Equal(GameObject.Find("Town Center").transform.position, enemy.agent.destination);
     }
 
     [Fact]
     public void EnemiesWearDownABuildingTheyTouch()
     {
         Load("battle");
-        Spawn(-10, 0.9f);
+        EnemyScript enemy = Spawn(-10, 0.9f);
         WallHealth wall = Get<WallHealth>("Wall");
         Play("wait 1");
         Assert.True(wall.hp < 100);
+        enemy.health = 0;
+        Play("step 1");
+        float hp = wall.hp;
+        Play("wait 1");
+        Assert.Equal(hp, wall.hp);
+        Spawn(-10, 0.9f);
         wall.hp = 0.01f;
-        Play("step 2");
+        Play("wait 1");
         Assert.Null(GameObject.Find("Walls"));
     }
 
@@ -239,6 +290,12 @@ public class GameTests
         Play("step 2");
         Assert.Equal(0, point.players);
         Assert.True(point.isEnemyTerretory);
+
+        // Units that die inside the point stay counted; an enemy there then finds no unit to fight.
+        knights[0].position = knights[1].position = new Vector3(30, 0, 5);
+        Play("step 2");
+        KillAllUnits();
+        Assert.DoesNotContain("Exception", Printed("step 3"));
     }
 
     [Fact]
@@ -302,6 +359,10 @@ public class GameTests
         Assert.True(UIController.controller.Resources[1] >= 2);
         Assert.Equal(0, UIController.controller.Resources[0] + UIController.controller.Resources[2]);
         Play("button RemoveVillager");
+        Assert.Equal(1, mine.villagers);
+        Assert.Single(new[] { "Villager 1", "Villager 2" }, v => Get<Villager>(v).isInGatherBuilding);
+        Play("click 20 -10; button RemoveVillager");
+        Assert.Equal(0, Get<GatherBuilding>("Lumber Camp").villagers);
         Assert.Equal(1, mine.villagers);
         Assert.Single(new[] { "Villager 1", "Villager 2" }, v => Get<Villager>(v).isInGatherBuilding);
     }
