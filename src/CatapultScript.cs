@@ -104,7 +104,7 @@ public class CatapultScript : Unit
             Destroy(gameObject);
         }
 
-        if (target != null && target.GetComponent<EnemyScript>()?.UnitToShrek == this.gameObject)
+        if (target != null && target.GetComponent<EnemyScript>()?.UnitToAttack == this.gameObject)
         {
             float dist = Vector3.Distance(transform.position, target.transform.position);
             if (dist < 3f)

@@ -6,7 +6,7 @@ public class EnemyScript : MonoBehaviour
     public EnemyState state;
 
     public GameObject buildingToDestroy;
-    public GameObject UnitToShrek;
+    public GameObject UnitToAttack;
 
     public float maxHealth;
     public float health;
@@ -110,13 +110,13 @@ public class EnemyScript : MonoBehaviour
 
     void OnDestroy()
     {
-        if(NearstTag("CaptureObject") != null)
+        if(NearestTag("CaptureObject") != null)
         {
-            float d = Vector3.Distance(transform.position, NearstTag("CaptureObject").transform.position);
+            float d = Vector3.Distance(transform.position, NearestTag("CaptureObject").transform.position);
 
-            if (d <= 9.0f && NearstTag("CaptureObject").GetComponent<CaptureScript>().enemies > 0)
+            if (d <= 9.0f && NearestTag("CaptureObject").GetComponent<CaptureScript>().enemies > 0)
             {
-                NearstTag("CaptureObject").GetComponent<CaptureScript>().enemies -= 1;
+                NearestTag("CaptureObject").GetComponent<CaptureScript>().enemies -= 1;
             }
         }
     }
@@ -157,14 +157,14 @@ public class EnemyScript : MonoBehaviour
                 {
                     if (UnitsInScene > 0)
                     {
-                        UnitToShrek = NearstKillableUnit();
+                        UnitToAttack = NearestKillableUnit();
 
-                        agent.SetDestination(NearstKillableUnit().transform.position);
-                        float distance = Vector3.Distance(transform.position, NearstKillableUnit().transform.position);
+                        agent.SetDestination(NearestKillableUnit().transform.position);
+                        float distance = Vector3.Distance(transform.position, NearestKillableUnit().transform.position);
 
                         if (distance < 1.5f)
                         {
-                            UnitToShrek = NearstKillableUnit();
+                            UnitToAttack = NearestKillableUnit();
                             state = EnemyState.AttackingUnit;
                         }
                     }
@@ -174,17 +174,17 @@ public class EnemyScript : MonoBehaviour
                         state = EnemyState.GoingToTownCenter;
                     }
                 }
-                else if (NearstTag("CaptureObject").GetComponent<CaptureScript>().players >= NearstTag("CaptureObject").GetComponent<CaptureScript>().enemies && NearstTag("CaptureObject").GetComponent<CaptureScript>().players != 0)
+                else if (NearestTag("CaptureObject").GetComponent<CaptureScript>().players >= NearestTag("CaptureObject").GetComponent<CaptureScript>().enemies && NearestTag("CaptureObject").GetComponent<CaptureScript>().players != 0)
                 {
-                    UnitToShrek = NearstKillableUnit();
-                    if (NearstKillableUnit() != null)
+                    UnitToAttack = NearestKillableUnit();
+                    if (NearestKillableUnit() != null)
                     {
-                        agent.SetDestination(NearstKillableUnit().transform.position);
-                        float distance = Vector3.Distance(transform.position, NearstKillableUnit().transform.position);
+                        agent.SetDestination(NearestKillableUnit().transform.position);
+                        float distance = Vector3.Distance(transform.position, NearestKillableUnit().transform.position);
 
                         if (distance < 1.5f)
                         {
-                            UnitToShrek = NearstKillableUnit();
+                            UnitToAttack = NearestKillableUnit();
                             state = EnemyState.AttackingUnit;
                         }
                     }
@@ -195,8 +195,8 @@ public class EnemyScript : MonoBehaviour
                 }
                 break;
             case EnemyState.GoingToBuilding:
-                agent.SetDestination(NearstTag("Building").transform.position);
-                float distance5 = Vector3.Distance(transform.position, NearstTag("Building").transform.position);
+                agent.SetDestination(NearestTag("Building").transform.position);
+                float distance5 = Vector3.Distance(transform.position, NearestTag("Building").transform.position);
                 if (distance5 < 5f)
                 {
                     state = EnemyState.AttackingBuilding;
@@ -204,7 +204,7 @@ public class EnemyScript : MonoBehaviour
                 break;
             case EnemyState.AttackingBuilding:
                 agent.SetDestination(transform.position);
-                float distance2 = NearstTag("Building") != null ? Vector3.Distance(transform.position, NearstTag("Building").transform.position) : Mathf.Infinity;
+                float distance2 = NearestTag("Building") != null ? Vector3.Distance(transform.position, NearestTag("Building").transform.position) : Mathf.Infinity;
                 attack = true;
                 if (buildingToDestroy != null && distance2 < 5)
                 {
@@ -220,12 +220,12 @@ public class EnemyScript : MonoBehaviour
 
                 break;
             case EnemyState.GoingToCapture:
-                if (NearstTag("CaptureObject").GetComponent<CaptureScript>().isEnemyTerretory == true)
+                if (NearestTag("CaptureObject").GetComponent<CaptureScript>().isEnemyTerretory == true)
                 {
                     state = EnemyState.GoingToUnit;
                 }
 
-                if (NearstTag("CaptureObject").GetComponent<CaptureScript>().players >= NearstTag("CaptureObject").GetComponent<CaptureScript>().enemies)
+                if (NearestTag("CaptureObject").GetComponent<CaptureScript>().players >= NearestTag("CaptureObject").GetComponent<CaptureScript>().enemies)
                 {
                     state = EnemyState.GoingToUnit;
                 }
@@ -250,7 +250,7 @@ public class EnemyScript : MonoBehaviour
             case EnemyState.IsCapturing:
                 agent.SetDestination(transform.position);
 
-                if (NearstTag("CaptureObject").GetComponent<CaptureScript>().isEnemyTerretory == true)
+                if (NearestTag("CaptureObject").GetComponent<CaptureScript>().isEnemyTerretory == true)
                 {
                     state = EnemyState.GoingToUnit;
                 }
@@ -258,12 +258,12 @@ public class EnemyScript : MonoBehaviour
             case EnemyState.IsBeingAttacked:
                 if (UnitsInScene > 0)
                 {
-                    agent.SetDestination(NearstKillableUnit().transform.position);
-                    float distance4 = Vector3.Distance(transform.position, NearstKillableUnit().transform.position);
+                    agent.SetDestination(NearestKillableUnit().transform.position);
+                    float distance4 = Vector3.Distance(transform.position, NearestKillableUnit().transform.position);
 
                     if (distance4 < 1.5f)
                     {
-                        UnitToShrek = NearstKillableUnit();
+                        UnitToAttack = NearestKillableUnit();
                         state = EnemyState.AttackingUnit;
                     }
                 }
@@ -332,9 +332,9 @@ public class EnemyScript : MonoBehaviour
 
     void RotateTowardsUnit()
     {
-        if (UnitToShrek != null)
+        if (UnitToAttack != null)
         {
-            Vector3 targetDir = UnitToShrek.transform.position - transform.position;
+            Vector3 targetDir = UnitToAttack.transform.position - transform.position;
 
             float step = speed * Time.deltaTime;
 
@@ -349,9 +349,9 @@ public class EnemyScript : MonoBehaviour
 
     void Attack()
     {
-        if (UnitToShrek != null && UnitToShrek.GetComponent<Unit>().health > 0)
+        if (UnitToAttack != null && UnitToAttack.GetComponent<Unit>().health > 0)
         {
-            float distance = Vector3.Distance(transform.position, UnitToShrek.transform.position);
+            float distance = Vector3.Distance(transform.position, UnitToAttack.transform.position);
 
             if (distance < 1.5f)
             {
@@ -361,31 +361,31 @@ public class EnemyScript : MonoBehaviour
 
                 agent.SetDestination(transform.position);
                 //Make the attacked unit fight back
-                if (UnitToShrek.GetComponent<Knight>() != null)
+                if (UnitToAttack.GetComponent<Knight>() != null)
                 {
-                    UnitToShrek.GetComponent<Knight>().target = gameObject;
-                    UnitToShrek.GetComponent<Knight>().goingToAttack = true;
-                    UnitToShrek.GetComponent<Knight>().TriggerAttack();
+                    UnitToAttack.GetComponent<Knight>().target = gameObject;
+                    UnitToAttack.GetComponent<Knight>().goingToAttack = true;
+                    UnitToAttack.GetComponent<Knight>().TriggerAttack();
                 }
-                if (UnitToShrek.GetComponent<Villager>() != null)
+                if (UnitToAttack.GetComponent<Villager>() != null)
                 {
-                    UnitToShrek.GetComponent<Villager>().target = gameObject;
-                    UnitToShrek.GetComponent<Villager>().goingToAttack = true;
-                    UnitToShrek.GetComponent<Villager>().TriggerAttack();
+                    UnitToAttack.GetComponent<Villager>().target = gameObject;
+                    UnitToAttack.GetComponent<Villager>().goingToAttack = true;
+                    UnitToAttack.GetComponent<Villager>().TriggerAttack();
                 }
-                if (UnitToShrek.GetComponent<Archer>() != null)
+                if (UnitToAttack.GetComponent<Archer>() != null)
                 {
-                    UnitToShrek.GetComponent<Archer>().target = gameObject;
-                    UnitToShrek.GetComponent<Archer>().goingToAttack = true;
+                    UnitToAttack.GetComponent<Archer>().target = gameObject;
+                    UnitToAttack.GetComponent<Archer>().goingToAttack = true;
                 }
-                if (UnitToShrek.GetComponent<CatapultScript>() != null)
+                if (UnitToAttack.GetComponent<CatapultScript>() != null)
                 {
-                    UnitToShrek.GetComponent<CatapultScript>().target = gameObject;
+                    UnitToAttack.GetComponent<CatapultScript>().target = gameObject;
                 }
             }
             else
             {
-                agent.SetDestination(UnitToShrek.transform.position);
+                agent.SetDestination(UnitToAttack.transform.position);
                 attack = false;
             }
         }
@@ -419,7 +419,7 @@ public class EnemyScript : MonoBehaviour
         return closest;
     }
 
-    GameObject NearstTag(string tag)
+    GameObject NearestTag(string tag)
     {
         GameObject[] gos;
         gos = GameObject.FindGameObjectsWithTag(tag);
@@ -439,7 +439,7 @@ public class EnemyScript : MonoBehaviour
         return closest;
     }
 
-    GameObject NearstCap()
+    GameObject NearestCap()
     {
         GameObject[] gos;
         gos = GameObject.FindGameObjectsWithTag("CaptureObject");
@@ -462,7 +462,7 @@ public class EnemyScript : MonoBehaviour
         return closest;
     }
 
-    GameObject NearstKillableUnit()
+    GameObject NearestKillableUnit()
     {
         GameObject[] gos;
         gos = GameObject.FindGameObjectsWithTag("Unit");

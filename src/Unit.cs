@@ -93,7 +93,7 @@ public class Unit : MonoBehaviour
             canHit = false;
             EnemyScript enemy = target.GetComponent<EnemyScript>();
             enemy.health -= damage;
-            if (enemy.health > 0 && enemy.UnitToShrek == gameObject && Vector3.Distance(transform.position, target.transform.position) < 3f)
+            if (enemy.health > 0 && enemy.UnitToAttack == gameObject && Vector3.Distance(transform.position, target.transform.position) < 3f)
             {
                 Invoke("Damage", 1f);
             }

@@ -131,7 +131,7 @@ public class GameTests
             Unit unit = Get<Unit>(name);
             EnemyScript enemy = Spawn(unit.transform.position.x, unit.transform.position.z + 1.2f);
             Play("wait 3");
-            Assert.Same(unit.gameObject, enemy.UnitToShrek);
+            Assert.Same(unit.gameObject, enemy.UnitToAttack);
             Assert.True(enemy.health < 100, name);
             Assert.True(unit.health < 100, name);
         }
@@ -219,7 +219,7 @@ public class GameTests
         EnemyScript enemy = Spawn(30, 30);
         Play("wait 0.5");
         Assert.Equal(EnemyState.GoingToUnit, enemy.state);
-        Assert.Equal(GameObject.Find("Knight 2"), enemy.UnitToShrek);
+        Assert.Equal(GameObject.Find("Knight 2"), enemy.UnitToAttack);
         GameObject point = GameObject.Find("Point B");
         point.GetComponent<CaptureScript>().isEnemyTerretory = false;
         Play("wait 0.5");
