@@ -136,7 +136,7 @@ public static class Scenes
         catapult.anim.AddClip(catapult.anim.clip, "Shoot");
         catapult.cata = Clip("Catapult Shot", 1);
         catapult.range = 15;
-        catapult.s = 2;
+        catapult.rotationSpeed = 2;
     }
 
     static T Unit<T>(string name, float x, float z, bool selectable) where T : Unit, new()

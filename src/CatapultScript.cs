@@ -21,7 +21,7 @@ public class CatapultScript : Unit
 
     bool canShoot = true;
 
-    public float s;
+    public float rotationSpeed;
 
     public GameObject rangeVis;
 
@@ -61,12 +61,9 @@ public class CatapultScript : Unit
 
         if (Physics.Raycast(ray, out hit, 1000))
         {
-            Vector3 pos = hit.point;
-            string n = hit.collider.name;
-
             if (hit.collider.tag == "Enemy" && Input.GetMouseButton(1))
             {
-                MarkerPos = pos;
+                MarkerPos = hit.point;
                 agent.destination = hit.collider.transform.position;
                 target = hit.collider.gameObject;
 
@@ -84,7 +81,7 @@ public class CatapultScript : Unit
         {
             Vector3 targetDir = target.transform.position - transform.position;
 
-            float step = s * Time.deltaTime;
+            float step = rotationSpeed * Time.deltaTime;
 
             Vector3 newDir = Vector3.RotateTowards(transform.forward, targetDir, step, 0.0f);
 
@@ -117,7 +114,7 @@ public class CatapultScript : Unit
             }
         }
 
-        RockSpawn.transform.localEulerAngles = new Vector3(13 - 0.8f * Units(), RockSpawn.transform.localEulerAngles.y, RockSpawn.transform.localEulerAngles.z);
+        RockSpawn.transform.localEulerAngles = new Vector3(13 - 0.8f * DistanceToTarget(), RockSpawn.transform.localEulerAngles.y, RockSpawn.transform.localEulerAngles.z);
 
         Vector3 curMove = transform.position - previousPos;
         curSpeed = curMove.magnitude / Time.deltaTime;
@@ -148,7 +145,7 @@ public class CatapultScript : Unit
             SelectedImage.active = true;
             if (health > 0)
             {
-                Pf();
+                MoveToMarker();
             }
             DetectEnemies();       
         }
@@ -186,12 +183,11 @@ public class CatapultScript : Unit
         }
     }
 
-    float Units()
+    float DistanceToTarget()
     {
         if(target != null)
         {
-            float dist = Vector3.Distance(transform.position, target.transform.position);
-            return dist;
+            return Vector3.Distance(transform.position, target.transform.position);
         }
         return 0;
     }
@@ -204,7 +200,7 @@ public class CatapultScript : Unit
         }
     }
 
-    void Pf()
+    void MoveToMarker()
     {
         if (GameObject.FindWithTag("Marker") != null)
         {
