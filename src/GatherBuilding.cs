@@ -16,7 +16,7 @@ public class GatherBuilding : MonoBehaviour
 
     public int villagers;
     public float Rpm;
-    public float a;
+    public float gatherRate;
     public float respersecf;
 
     public GameObject myUI;
@@ -24,10 +24,9 @@ public class GatherBuilding : MonoBehaviour
     // Start is called before the first frame update
     IEnumerator Start()
     {
-        a = 0.1f;
-        float rescperminute = 200 * villagers * a; //Resources gathered every minute, we need this value every second
-        Rpm = rescperminute;
-        respersecf = rescperminute / 60; //here is where the conversion takes place
+        gatherRate = 0.1f;
+        Rpm = 200 * villagers * gatherRate; //Resources gathered every minute, we need this value every second
+        respersecf = Rpm / 60; //here is where the conversion takes place
         yield return new WaitForSeconds(1f);
         AddResource(respersecf); //add resources every 1 second
         StartCoroutine(Start());
