@@ -118,7 +118,7 @@ public class WaveManagerScript : MonoBehaviour
 		yield return new WaitForSeconds (0.1f);
 		// Enemies already alive count toward the cap, so leftovers reduce the number spawned.
 		if (GameObject.FindGameObjectsWithTag ("Enemy").Length < maxEnemies) {
-			GameObject go = Instantiate (Enemy, GetSpawn ().position, Quaternion.identity);
+			Instantiate (Enemy, GetSpawn ().position, Quaternion.identity);
 			yield return new WaitForSeconds (0.1f);
 			StartCoroutine (NextWave ());
 		} else {
