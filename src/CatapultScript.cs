@@ -200,20 +200,6 @@ public class CatapultScript : Unit
         }
     }
 
-    void MoveToMarker()
-    {
-        if (GameObject.FindWithTag("Marker") != null)
-        {
-            GameObject g = GameObject.FindWithTag("Marker");
-            MarkerPos = g.transform.position;
-            agent.SetDestination(MarkerPos);
-        }
-        else
-        {
-            agent.SetDestination(transform.position);
-        }
-    }
-
     void stopAttack()
     {
         attacking = false;
@@ -234,13 +220,6 @@ public class CatapultScript : Unit
         {
             Invoke("Damage", 1f);
         }
-    }
-
-    void Damage()
-    {
-        float damage = Random.Range(15, 26);
-        health = health - damage;
-        PlayRandomSound();
     }
 
     void FireRock()

@@ -61,15 +61,7 @@ public class Unit : MonoBehaviour
 
         if (selected)
         {
-            if (GameObject.FindWithTag("Marker") != null)
-            {
-                MarkerPos = GameObject.FindWithTag("Marker").transform.position;
-                agent.SetDestination(MarkerPos);
-            }
-            else
-            {
-                agent.SetDestination(transform.position);
-            }
+            MoveToMarker();
         }
 
         CheckIfHasSameDes(agent.destination, gameObject.name);
@@ -82,6 +74,20 @@ public class Unit : MonoBehaviour
             {
                 agent.SetDestination(target.transform.position);
             }
+        }
+    }
+
+    protected void MoveToMarker()
+    {
+        if (GameObject.FindWithTag("Marker") != null)
+        {
+            GameObject g = GameObject.FindWithTag("Marker");
+            MarkerPos = g.transform.position;
+            agent.SetDestination(MarkerPos);
+        }
+        else
+        {
+            agent.SetDestination(transform.position);
         }
     }
 
@@ -106,7 +112,7 @@ public class Unit : MonoBehaviour
         canHit = true;
     }
 
-    void Damage()
+    protected void Damage()
     {
         float damage = Random.Range(15, 26);
         health = health - damage;
