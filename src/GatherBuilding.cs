@@ -117,26 +117,6 @@ public class GatherBuilding : MonoBehaviour
         }
     }
 
-    GameObject FindClosest()
-    {
-        GameObject[] gos;
-        gos = GameObject.FindGameObjectsWithTag("Unit");
-        GameObject closest = null;
-        float distance = Mathf.Infinity;
-        Vector3 position = transform.position;
-        foreach (GameObject go in gos)
-        {
-            Vector3 diff = go.transform.position - position;
-            float curDistance = diff.sqrMagnitude;
-            if (curDistance < distance)
-            {
-                closest = go;
-                distance = curDistance;
-            }
-        }
-        return closest;
-    }
-
     GameObject FindClosestWorking()
     {
         GameObject[] gos;
